@@ -1,0 +1,71 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+using Aspose.Cells;
+using Aspose.Cells.Rendering;
+
+namespace CodeListConverter
+{
+    [ComVisible(true)]
+    [Guid("2E2711B0-D8FA-467A-8BA7-E90DD5D1FB73")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IExcelToJpg
+    {
+        [DispId(1)]
+        void Execute(string excel_file_path, string destination_file_path);
+    }
+
+    [ComVisible(true)]
+    [Guid("3C78FD14-637A-4150-80CA-BA4108E4D5B5")]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ExcelToJpg : IExcelToJpg
+    {
+        public ExcelToJpg()
+        {
+        }
+
+        public void Execute(string excel_file_path, string destination_file_path)
+        {
+            // Only the first worksheet is rendered.
+            var wb = new Workbook(excel_file_path);
+
+            var ws = wb.Worksheets[0];
+
+            int cols = ws.Cells.MaxDataColumn;
+            int rows = ws.Cells.MaxDataRow;
+
+            // res is computed and clamped to the range 300..1000, but the options below use a
+            // fixed 1000 DPI, so res does not affect the output.
+            int res = cols > rows ? Math.Abs(cols / 100) : Math.Abs(rows / 100);
+
+            res *= 300;
+            if (res < 300) res = 300;
+            else if (res > 1000) res = 1000;
+
+            var bmpOptions = new ImageOrPrintOptions
+            {
+                OnePagePerSheet = true,
+                ImageType = Aspose.Cells.Drawing.ImageType.Bmp,
+                HorizontalResolution = 1000,
+                VerticalResolution = 1000
+            };
+
+            var sr = new SheetRender(ws, bmpOptions);
+
+            var bmp = sr.ToImage(0);
+
+            // This crops a 10 px left margin and a 200 px top band. Images smaller than that give
+            // an invalid rectangle and Clone throws.
+            var x = 10;
+            var y = 200;
+            int width = bmp.Width - 10;
+            int height = bmp.Height - 200;
+            bmp = bmp.Clone(new Rectangle(x, y, width, height), bmp.PixelFormat);
+
+            // Save without a format argument writes PNG for an in-memory bitmap regardless of the
+            // file extension.
+            bmp.Save(destination_file_path);
+        }
+    }
+}
