@@ -372,7 +372,7 @@ public class Dependencies
             return long.Parse(data);
         }
 
-        public static string LongToString(float data)
+        public static string LongToString(long data)
         {
             return data.ToString();
         }

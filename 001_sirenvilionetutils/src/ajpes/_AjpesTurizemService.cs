@@ -2,8 +2,6 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web.Script.Serialization;
-using si.renvilio.net.utils.network;
-using si.renvilio.net.utils.json;
 using System.Runtime.InteropServices;
 using si.renvilio.net.utils.ajpes;
 using si.renvilio.net.utils.certificate;
@@ -91,10 +89,7 @@ namespace si.renvilio.net.utils.ajpes
         [return: MarshalAs(UnmanagedType.AsAny)]
         MesecnoPorociloModel[] MesecnoPorociloOdgovor();
 
-        /// <summary>
-        /// This member has the same DispId as KnjigaGostovZakljuci.
-        /// </summary>
-        [DispId(140)]
+        [DispId(240)]
         bool MesecnoPorociloZakljuci();
         #endregion
 

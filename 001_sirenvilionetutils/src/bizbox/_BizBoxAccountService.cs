@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Net.Http.Headers;
-using si.renvilio.net.utils.json;
 using si.renvilio.net.utils.bizbox;
 using System.Runtime.InteropServices;
 

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using si.renvilio.net.utils.bizbox;
-using si.renvilio.net.utils.json;
 using System.Net.Http;
 using System.Net.Http.Headers;
 

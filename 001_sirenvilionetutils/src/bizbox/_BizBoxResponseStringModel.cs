@@ -1,4 +1,3 @@
-using si.renvilio.net.utils.json;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 

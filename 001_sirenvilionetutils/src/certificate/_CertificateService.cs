@@ -1,4 +1,3 @@
-using si.renvilio.net.utils.parsers;
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;

@@ -105,7 +105,9 @@ namespace si.renvilio.net.utils.email {
         public bool mailSendEml( string path ) {
             string fileEml = mailSaveEml( path );
 
-            Process.Start( fileEml ?? "" );
+            // Mono opens no document by itself, so there the desktop's opener is asked.
+            if( Environment.OSVersion.Platform == PlatformID.Unix ) Process.Start( "xdg-open", "\"" + fileEml + "\"" );
+            else Process.Start( fileEml ?? "" );
             return( true );
 
         }

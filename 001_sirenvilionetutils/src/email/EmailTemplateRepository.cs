@@ -64,7 +64,7 @@ namespace si.renvilio.net.utils.email {
             buffer.Append( "<meta name=\"viewport\" content=\"width=device-width\" /> " );
             buffer.Append( "<style> " );
             buffer.Append( " body { " );
-            buffer.Append( "     background - color: #f0e0e0; " );
+            buffer.Append( "     background-color: #f0e0e0; " );
             buffer.Append( "     color: #202020; " );
             buffer.Append( " } " );
             buffer.Append( "</style> " );

@@ -1,4 +1,3 @@
-using EsLogConvert20.Actions;
 using System;
 using System.Runtime.InteropServices;
 

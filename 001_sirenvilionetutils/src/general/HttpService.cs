@@ -7,8 +7,6 @@ using System.Net;
 using System.Net.Http;
 
 namespace si.renvilio.net.utils.general {
-	public enum HttpMethodEnum { GET, POSTTEXT, POSTJSON, POSTMULTIPART, PUTTEXT, PUTJSON, PUTMULTIPART, DELETE }
-
 	public class HttpRequestModel {
 		public string url { get; set; } = "";
 		public HttpMethodEnum method { get; set; } = HttpMethodEnum.GET;

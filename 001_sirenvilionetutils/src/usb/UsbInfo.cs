@@ -10,12 +10,6 @@ namespace si.renvilio.net.utils.usb {
 	// --- USB Devices Info
 	// ---------------------------------
 
-	[ComVisible(true)]
-	public interface _UsbDeviceInfoModel {
-		string id { get; set; }
-		string serial { get; set; }
-	}
-
 	// COM
 	[Guid("6D9A3EBF-C69A-4E14-B0A4-D52A9691F85C")]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -36,12 +30,6 @@ namespace si.renvilio.net.utils.usb {
 	// ---------------------------------
 	// --- USB Disks Info
 	// ---------------------------------
-
-	[ComVisible(true)]
-	public interface _UsbDiskInfoModel {
-		string id { get; set; }
-		string serial { get; set; }
-	}
 
 	// COM
 	[Guid("49BA6FEC-9AA5-4FE0-9768-BA0DDC1576B8")]
@@ -64,17 +52,6 @@ namespace si.renvilio.net.utils.usb {
 	// ---------------------------------
 	// --- UsbInfo
 	// ---------------------------------
-
-	[ComVisible(true)]
-	public interface _UsbInfo {
-		bool UsbDiskRefresh();
-		string[] UsbDiskIdList();
-		UsbDiskInfoModel UsbDiskInfoById(string deviceId);
-
-		bool UsbDeviceRefresh();
-		string[] UsbDeviceIdList();
-		UsbDeviceInfoModel UsbDeviceInfoById(string deviceId);
-	}
 
 	// COM
 	[Guid("EE29DBF5-ED4B-4E6E-A79C-3C34637EE9AF")]

@@ -9,12 +9,12 @@ namespace si.renvilio.net.utils.vateu
     public interface _VatEUService
     {
         /// <summary>
-        /// Both lookups use DispId 100; the Guid and DispIds are fixed for COM callers.
+        /// The Guid and DispIds are fixed for COM callers.
         /// </summary>
         [DispId(100)]
         VatEUModel VatEUGetByCountryAndVat(string countryCode, string vatNumber);
 
-        [DispId(100)]
+        [DispId(110)]
         VatEUModel VatEUGetByFullVat(string vatNumber);
 
 

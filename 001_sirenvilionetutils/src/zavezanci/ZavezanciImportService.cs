@@ -10,13 +10,6 @@ namespace si.renvilio.net.utils.zavezanci {
 	// ---------------------------------
 
 	// COM
-	[ComVisible(true)]
-	public interface _ZavezanciImport {
-		void Setup(string fileName, string sqlName, string sqlDatabase = "Renvilio", bool sqlIntegrated = true, string sqlUser = "", string sqlPass = "");
-		void Run();
-	}
-
-	// COM
 	[Guid("D2801DB3-68B3-4050-8168-58077F3DEBBE")]
 	[ClassInterface(ClassInterfaceType.None)]
 	[ComVisible(true)]
@@ -44,12 +37,10 @@ namespace si.renvilio.net.utils.zavezanci {
 			// empty password, so the path must name an .mdb that the driver can open.
 			this.odbcConnectionString = "Driver={Microsoft Access Driver (*.mdb)};Dbq=" + this.fileName + ";Uid=Admin;Pwd=;";
 
-			// Catalog is always Renvilio here; the sqlDatabase argument of Setup is not used in
-			// either branch.
 			if (sqlIntegrated)
-				this.sqlConnectionString = "Data Source=" + this.sqlName + ";Initial Catalog=Renvilio;Integrated Security=true;Persist Security Info=True;";
+				this.sqlConnectionString = "Data Source=" + this.sqlName + ";Initial Catalog=" + sqlDatabase + ";Integrated Security=true;Persist Security Info=True;";
 			else
-				this.sqlConnectionString = "Data Source=" + this.sqlName + ";Initial Catalog=Renvilio;Integrated Security=false;User Id=" + this.sqlUser
+				this.sqlConnectionString = "Data Source=" + this.sqlName + ";Initial Catalog=" + sqlDatabase + ";Integrated Security=false;User Id=" + this.sqlUser
 					+ ";Password=" + this.sqlPass + ";Persist Security Info=True;";
 		}
 

@@ -63,9 +63,7 @@ namespace CodeListConverter
             int height = bmp.Height - 200;
             bmp = bmp.Clone(new Rectangle(x, y, width, height), bmp.PixelFormat);
 
-            // Save without a format argument writes PNG for an in-memory bitmap regardless of the
-            // file extension.
-            bmp.Save(destination_file_path);
+            bmp.Save(destination_file_path, ImageFormat.Jpeg);
         }
     }
 }

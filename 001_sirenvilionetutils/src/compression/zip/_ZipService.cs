@@ -1,4 +1,3 @@
-using ICSharpCode.SharpZipLib.Checksums;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.Runtime.InteropServices;
