@@ -1,14 +1,21 @@
 #!/usr/bin/env bash
 # Builds the libraries, stand-ins, tests and examples, starts the stand-ins and runs every test
-# under Mono (in Xvfb for the certificate dialog). Run as root: the stand-ins use ports 25xx, 80, 443.
+# under Mono (in Xvfb for the certificate dialog). Run as root: the stand-ins use ports 80 and 443.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Backend.slnx -nologo -v q -clp:ErrorsOnly
 
+bash stubs/setup.sh
+export FILEBOX_API_KEY=test-kljuc
+filebox=$(mktemp -d)
 pids=()
-trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
+trap 'kill "${pids[@]}" 2>/dev/null || true; rm -rf "$filebox"' EXIT
+mono stubs/StandInServer/bin/Debug/net48/StandInServer.exe --filebox-key "$FILEBOX_API_KEY" --filebox-dir "$filebox" & pids+=($!)
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 >/dev/null 2>&1 & pids+=($!)
-for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null && break; sleep 0.2; done
+for port in 2525 80 443; do
+	for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
+done
+curl -s -o /dev/null "http://127.0.0.1/renviliogetmessage?guid=warm-up" || true
 
 export MONO_IOMAP=all
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"

@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 
+// The tests share the certificate store, the environment and the stand-ins: one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Backend.Tests
 {
 	/// <summary>A fresh temporary folder per test, removed afterwards.</summary>
