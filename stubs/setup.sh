@@ -3,7 +3,7 @@
 # makes one self-signed certificate whose names cover the HTTPS hosts, gives it to Mono's
 # HttpListener for port 443 and trusts it for Mono's clients.
 set -euo pipefail
-https_hosts="www.pretvornik-eracun.si demo.zzi.si ws.zzi.si"
+https_hosts="www.pretvornik-eracun.si demo.zzi.si ws.zzi.si wwwt.ajpes.si www.ajpes.si"
 http_hosts="vat-registry.example"
 
 hosts=$(grep -v '# back-end stand-ins' /etc/hosts || true)

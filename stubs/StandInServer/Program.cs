@@ -1,6 +1,6 @@
 // Stand-in server for the web services that the libraries call and that are not on this machine:
 // the e-invoice exchange (demo.zzi.si, ws.zzi.si), the eSLOG converter (www.pretvornik-eracun.si),
-// the EU VAT register (vat-registry.example), the tourism authority (AJPES) and, at 127.0.0.1, the
+// the EU VAT register (vat-registry.example), the tourism authority (wwwt.ajpes.si, www.ajpes.si) and, at 127.0.0.1, the
 // message server and the file box. HTTPS on 443 and HTTP on 80, by the request's host name; run it
 // with mono as root after stubs/setup.sh:
 //   mono StandInServer.exe --filebox-key KEY --filebox-dir DIR
@@ -44,6 +44,7 @@ namespace StandInServer
 				if (host == "demo.zzi.si" || host == "ws.zzi.si") EInvoice.Exchange(context, path);
 				else if (host == "www.pretvornik-eracun.si") EInvoice.Converter(context, path);
 				else if (host == "vat-registry.example") VatRegister.Lookup(context, path);
+				else if (Array.IndexOf(Ajpes.Hosts, host) >= 0) Ajpes.Handle(context, path);
 				else if (path.StartsWith("/api/data/")) fileBox.Handle(context, path);
 				else Messages.Handle(context, path);
 			}
