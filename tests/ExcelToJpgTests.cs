@@ -43,7 +43,9 @@ namespace Backend.Tests
 				using (Image image = Image.FromFile(dir.File("cenik.jpg")))
 				{
 					Assert.True(image.Width > image.Height);
-					Assert.True(image.Height > 200);
+					// The crop takes only page margin: at 1000 DPI a default cell is 64 x 20 px at 96 DPI.
+					Assert.True(image.Width >= 2 * 64 * 1000 / 96);
+					Assert.True(image.Height >= 3 * 20 * 1000 / 96);
 				}
 			}
 		}

@@ -1,6 +1,7 @@
 // Stand-in for Aspose.Cells, a paid and licensed spreadsheet renderer that is not used here.
 // It holds only what ExcelToJpg calls: it reads the workbook with ExcelDataReader (.xlsx and
-// .xls) and draws the first sheet's used range as a plain grid with each cell's text.
+// .xls) and draws the first sheet's used range as a plain grid with each cell's text, inside a
+// blank page margin as a printed page has it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -97,6 +98,8 @@ namespace Aspose.Cells.Rendering
 	{
 		// Default column width and row height in pixels at 96 DPI.
 		private const int COLUMN_WIDTH = 64, ROW_HEIGHT = 20;
+		// Excel's normal page margins in inches.
+		private const float MARGIN_LEFT_RIGHT = 0.7f, MARGIN_TOP_BOTTOM = 0.75f;
 
 		private readonly Worksheet sheet;
 		private readonly ImageOrPrintOptions options;
@@ -107,23 +110,25 @@ namespace Aspose.Cells.Rendering
 			this.options = options;
 		}
 
-		/// <summary>The whole used range as one page; page is the page index.</summary>
+		/// <summary>The whole used range as one page with margins; page is the page index.</summary>
 		public Bitmap ToImage(int page)
 		{
 			if (page != 0) throw new ArgumentOutOfRangeException(nameof(page));
 			int columns = Math.Max(1, sheet.Cells.MaxDataColumn + 1), rows = Math.Max(1, sheet.Cells.MaxDataRow + 1);
 			int cellWidth = COLUMN_WIDTH * options.HorizontalResolution / 96, cellHeight = ROW_HEIGHT * options.VerticalResolution / 96;
 
-			Bitmap bmp = new Bitmap(columns * cellWidth + 1, rows * cellHeight + 1);
+			int left = (int)(MARGIN_LEFT_RIGHT * options.HorizontalResolution), top = (int)(MARGIN_TOP_BOTTOM * options.VerticalResolution);
+
+			Bitmap bmp = new Bitmap(columns * cellWidth + 2 * left + 1, rows * cellHeight + 2 * top + 1);
 			bmp.SetResolution(options.HorizontalResolution, options.VerticalResolution);
 			using (Graphics g = Graphics.FromImage(bmp))
-			using (Font font = new Font(FontFamily.GenericSansSerif, 10f, GraphicsUnit.Point))
+			using (Font font = new Font(FontFamily.GenericSansSerif, 10f * options.VerticalResolution / 72, GraphicsUnit.Pixel))
 			{
 				g.Clear(Color.White);
 				for (int r = 0; r < rows; r++)
 					for (int c = 0; c < columns; c++)
 					{
-						Rectangle cell = new Rectangle(c * cellWidth, r * cellHeight, cellWidth, cellHeight);
+						Rectangle cell = new Rectangle(left + c * cellWidth, top + r * cellHeight, cellWidth, cellHeight);
 						g.DrawRectangle(Pens.LightGray, cell);
 						g.DrawString(sheet.Cells.Text(r, c), font, Brushes.Black, cell);
 					}
