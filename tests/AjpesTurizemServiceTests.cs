@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using si.renvilio.net.utils.ajpes;
 using Xunit;
 
@@ -119,6 +121,18 @@ namespace Backend.Tests
 					Assert.NotEmpty(service.GetSifrantDrzav());
 				}
 				finally { TestCertificates.Remove(cert); }
+			}
+		}
+
+		[Fact]
+		public void ComInterfacesGiveEachMemberItsOwnDispIdAndReturnMarshalableArrays()
+		{
+			foreach (Type type in typeof(AjpesTurizemService).Assembly.GetTypes().Where(t => t.IsInterface && t.IsDefined(typeof(InterfaceTypeAttribute), false)))
+			{
+				int[] ids = type.GetMembers().Select(m => m.GetCustomAttribute<DispIdAttribute>()).Where(a => a != null).Select(a => a.Value).ToArray();
+				Assert.True(ids.Length == ids.Distinct().Count(), type.Name + ": two members share a DispId");
+				foreach (MethodInfo method in type.GetMethods())
+					Assert.True(method.ReturnParameter.GetCustomAttribute<MarshalAsAttribute>()?.Value != UnmanagedType.AsAny, type.Name + "." + method.Name);
 			}
 		}
 	}

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using si.renvilio.net.utils.compression.zip;
+using si.renvilio.net.utils.other;
 using Xunit;
 
 namespace Backend.Tests
@@ -88,6 +89,16 @@ namespace Backend.Tests
 				Assert.False(File.Exists(dir.File("evil.txt")));
 				zip.InZipClose();
 			}
+		}
+
+		/// <summary>A loader of this assembly, which embeds Newtonsoft.Json.dll.</summary>
+		private class TestsResourceLoader : AssemblyResourceLoaderBase { }
+
+		[Fact]
+		public void LoaderInAnotherAssemblyLoadsThatAssemblysDlls()
+		{
+			new TestsResourceLoader();
+			Assert.True(AssemblyResourceLoaderBase.assemblyList.ContainsKey(typeof(Newtonsoft.Json.JsonConvert).Assembly.FullName));
 		}
 	}
 }

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 namespace System.Management
 {
-	public class ManagementBaseObject
+	public class ManagementBaseObject : IDisposable
 	{
 		internal readonly Dictionary<string, string> properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -19,6 +19,8 @@ namespace System.Management
 		{
 			get { string value; return properties.TryGetValue(propertyName, out value) ? value : null; }
 		}
+
+		public void Dispose() { }
 
 		internal static IEnumerable<ManagementBaseObject> Query(string className, string property, string value)
 		{
@@ -51,19 +53,21 @@ namespace System.Management
 		}
 	}
 
-	public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+	public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
 	{
 		private readonly List<ManagementBaseObject> items;
 		internal ManagementObjectCollection(List<ManagementBaseObject> items) { this.items = items; }
 		public int Count { get { return items.Count; } }
 		public IEnumerator<ManagementBaseObject> GetEnumerator() { return items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+		public void Dispose() { }
 	}
 
-	public class ManagementObjectSearcher
+	public class ManagementObjectSearcher : IDisposable
 	{
 		private readonly string query;
 		public ManagementObjectSearcher(string query) { this.query = query; }
+		public void Dispose() { }
 
 		// SELECT * FROM Class [WHERE Property='Value']
 		public ManagementObjectCollection Get()

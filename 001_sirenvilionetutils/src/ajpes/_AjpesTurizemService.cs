@@ -61,10 +61,10 @@ namespace si.renvilio.net.utils.ajpes
         KnjigaGostovStatusModel KnjigaGostovPoslji();
 
         /// <summary>
-        /// AsAny leaves it to the marshaller to choose the array type at run time.
+        /// Returned as a SAFEARRAY of IDispatch so late-bound callers can iterate the rows.
         /// </summary>
         [DispId(130)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         KnjigaGostovModel[] KnjigaGostovOdgovor();
 
         [DispId(140)]
@@ -86,7 +86,7 @@ namespace si.renvilio.net.utils.ajpes
         MesecnoPorociloStatusModel MesecnoPorociloPoslji();
 
         [DispId(230)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         MesecnoPorociloModel[] MesecnoPorociloOdgovor();
 
         [DispId(240)]
@@ -99,7 +99,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant držav</returns>
         [DispId(500)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantDrzavModel[] GetSifrantDrzav();
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant oprostitev turistične takse</returns>
         [DispId(510)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantOprostitevTakseModel[] GetSifrantOprostitveTakse();
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant tipov identifikacijskih dokumentov</returns>
         [DispId(520)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantTipDokumentaModel[] GetSifrantTipDokumenta();
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant napak</returns>
         [DispId(530)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantNapakModel[] GetSifrantNapak();
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant statusov</returns>
         [DispId(540)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantStatusPorocilModel[] GetSifrantStatusPorocil();
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace si.renvilio.net.utils.ajpes
         /// </summary>
         /// <returns>Šifrant časovnih omejitev</returns>
         [DispId(550)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         SifrantCasovneOmejitveModel[] GetSifrantCasovnihOmejitev();
         #endregion
     }

@@ -68,7 +68,7 @@ namespace si.renvilio.net.utils.ajpes
         /// Returns the error entries for this row.
         /// </summary>
         [DispId(600)]
-        [return: MarshalAs(UnmanagedType.AsAny)]
+        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DISPATCH)]
         KnjigaGostovRowStatusModel[] getStatus();
     }
 }

@@ -77,8 +77,7 @@ namespace si.renvilio.net.utils.email {
         /// Returns false when Send throws; the exception text goes only to the console.
         /// </summary>
         public bool mailSendSmtp( _EmailSmtpModel smtp ) {
-            MailMessage mailMessage = generateMailMessage();
-
+            using (MailMessage mailMessage = generateMailMessage())
             using (SmtpClient smtpClient = new SmtpClient(smtp.server, smtp.port)) {
                 smtpClient.EnableSsl = smtp.enableSsl;
 
@@ -121,15 +120,16 @@ namespace si.renvilio.net.utils.email {
             string pickupDirectory = System.IO.Path.Combine( path, random );
             DiskUtils.DirectoryCreate( pickupDirectory );
 
-            MailMessage mailMessage = generateMailMessage();
-            // The X-Unsent header marks the .eml as a draft, so mail clients open it for editing
-            // instead of as a received message.
-            mailMessage.Headers.Add( "X-Unsent", "1" );
-            SmtpClient smtpClient = new SmtpClient();
-            smtpClient.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
-            smtpClient.PickupDirectoryLocation = pickupDirectory;
-            smtpClient.EnableSsl = false;
-            smtpClient.Send( mailMessage );
+            using (MailMessage mailMessage = generateMailMessage())
+            using (SmtpClient smtpClient = new SmtpClient()) {
+                // The X-Unsent header marks the .eml as a draft, so mail clients open it for editing
+                // instead of as a received message.
+                mailMessage.Headers.Add( "X-Unsent", "1" );
+                smtpClient.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                smtpClient.PickupDirectoryLocation = pickupDirectory;
+                smtpClient.EnableSsl = false;
+                smtpClient.Send( mailMessage );
+            }
 
             // The pickup directory is new and only this send writes to it, so the first file found
             // is the generated message.

@@ -29,9 +29,8 @@ namespace si.renvilio.net.utils.other {
 		}
 
 		private void appDomainLoadResourceDlls() {
-			// Reads resources from the assembly that called this method, not necessarily the one
-			// that declares the derived class.
-			Assembly currentAssembly = Assembly.GetCallingAssembly();
+			// Reads resources from the assembly that declares the derived class.
+			Assembly currentAssembly = this.GetType().Assembly;
 			string[] names = currentAssembly.GetManifestResourceNames();
 			foreach (string name in names) {
 				if (name.EndsWith(".dll")) {

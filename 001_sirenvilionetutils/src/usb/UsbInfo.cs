@@ -69,14 +69,15 @@ namespace si.renvilio.net.utils.usb {
 		/// </summary>
 		public bool UsbDiskRefresh() {
 			deviceInfosUsbDisk.Clear();
-			ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'");
-			var test = searcher.Get();
+			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'"))
+			using (var test = searcher.Get())
 			foreach (var item in test) {
-				ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'");
-				// Add throws if two drives report the same DeviceID. ToString throws if a drive
-				// has no DeviceID or its media reports no SerialNumber, so one such drive aborts
-				// the whole refresh.
-				deviceInfosUsbDisk.Add(item["DeviceID"].ToString(), new UsbDiskInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"].ToString()));
+				using (item)
+				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'")) {
+					// Add throws if two drives report the same DeviceID, and ToString if a drive has
+					// no DeviceID. Media that reports no SerialNumber gives a null serial.
+					deviceInfosUsbDisk.Add(item["DeviceID"].ToString(), new UsbDiskInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"]?.ToString()));
+				}
 			}
 			return true;
 		}
@@ -103,11 +104,12 @@ namespace si.renvilio.net.utils.usb {
 		/// </summary>
 		public bool UsbDeviceRefresh() {
 			deviceInfos.Clear();
-			ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'");
-			var test = searcher.Get();
+			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'"))
+			using (var test = searcher.Get())
 			foreach (var item in test) {
-				ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'");
-				deviceInfos.Add(item["DeviceID"].ToString(), new UsbDeviceInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"].ToString()));
+				using (item)
+				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'"))
+					deviceInfos.Add(item["DeviceID"].ToString(), new UsbDeviceInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"]?.ToString()));
 			}
 			return true;
 		}

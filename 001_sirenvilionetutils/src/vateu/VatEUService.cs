@@ -60,9 +60,10 @@ namespace si.renvilio.net.utils.vateu {
 				string resZavez;
 				HttpWebRequest reqZavez = (HttpWebRequest)WebRequest.Create(url);
 				reqZavez.Method = "GET";
-				WebResponse resZavezResp = reqZavez.GetResponse();
-				using (Stream resStr = resZavezResp.GetResponseStream()) { using (StreamReader sr = new StreamReader(resStr)) { resZavez = sr.ReadToEnd(); } }
-				resZavezResp.Close();
+				using (WebResponse resZavezResp = reqZavez.GetResponse()) {
+					using (Stream resStr = resZavezResp.GetResponseStream()) { using (StreamReader sr = new StreamReader(resStr)) { resZavez = sr.ReadToEnd(); } }
+					resZavezResp.Close();
+				}
 
 				JavaScriptSerializer serializer = new JavaScriptSerializer();
 				// The response must be a JSON object containing every key read below. A missing

@@ -255,7 +255,8 @@ namespace si.renvilio.net.utils.compression.zip {
             if( !entry.IsFile ) return( null );
 
             // The normalized root, with a trailing separator, is the boundary every extracted path
-            // must stay under.
+            // must stay under. No root means the current directory.
+            if( string.IsNullOrEmpty( rootPath ) ) rootPath = ".";
             string baseFullPath = Path.GetFullPath( string.IsNullOrEmpty( rootPath ) ? "." : rootPath.Replace( "/", "\\" ) );
             if( !baseFullPath.EndsWith( Path.DirectorySeparatorChar.ToString() ) ) baseFullPath += Path.DirectorySeparatorChar;
 
