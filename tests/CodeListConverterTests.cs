@@ -71,6 +71,7 @@ namespace Backend.Tests
 			Assert.Equal("1.234,50", Dependencies.TypeConverter.DecimalToString(1234.5m, slovene: true));
 			Assert.Equal("1.125", Dependencies.TypeConverter.DecimalToString(1.125m, writeAllDecimalPlaces: true));
 			Assert.Equal("1,234.50 €", Dependencies.TypeConverter.DecimalToEur(1234.5m));
+			Assert.Equal("3,000,000,000.50", Dependencies.TypeConverter.DecimalToString(3000000000.5m));
 			Assert.Equal(new DateTime(2026, 12, 13), Dependencies.TypeConverter.StringToDateTime("13/12/2026", "yyyy-MM-dd"));
 			Assert.Equal("2026-12-13", Dependencies.TypeConverter.ReformatDateTime("13.12.2026", "dd.MM.yyyy", "yyyy-MM-dd"));
 			Assert.Equal(new byte[] { 0xE8 }, Dependencies.EncodingUtils.FindByCodePage(1250).GetBytes("č"));

@@ -43,9 +43,10 @@ namespace Backend.Tests
 				using (Image image = Image.FromFile(dir.File("cenik.jpg")))
 				{
 					Assert.True(image.Width > image.Height);
-					// The crop takes only page margin: at 1000 DPI a default cell is 64 x 20 px at 96 DPI.
-					Assert.True(image.Width >= 2 * 64 * 1000 / 96);
-					Assert.True(image.Height >= 3 * 20 * 1000 / 96);
+					// The crop takes only page margin: a small sheet renders at 300 DPI, where a default
+					// cell is 64 x 20 px at 96 DPI; at 1000 DPI the used range alone is larger.
+					Assert.InRange(image.Width, 2 * 64 * 300 / 96, 2 * 64 * 1000 / 96);
+					Assert.InRange(image.Height, 3 * 20 * 300 / 96, 3 * 20 * 1000 / 96);
 				}
 			}
 		}

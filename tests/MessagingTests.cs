@@ -37,6 +37,8 @@ namespace Backend.Tests
 			Assert.True(box.Write(folder + "/pod/opis.txt", "šifra"));
 			Assert.Equal("Čebula 1,20 €", box.Read(folder + "/cenik+1.txt"));
 			Assert.Equal(new[] { folder + "/cenik+1.txt", folder + "/pod/opis.txt" }, box.Search(folder).Split('\n'));
+			Assert.True(box.Write(folder + "/a&b #1 100%.txt", "x"));
+			Assert.Contains(folder + "/a&b #1 100%.txt", box.Search(folder).Split('\n'));
 
 			box.SetApiKey("napacen");
 			Assert.False(box.Write(folder + "/x.txt", "x"));

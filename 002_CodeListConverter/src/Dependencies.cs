@@ -344,14 +344,14 @@ public class Dependencies
         {
             int result = 0;
 
-            // A number that overflows Int32 is clamped to MaxValue or MinValue according to its
-            // sign. Text containing letters throws, and an empty string throws on data[0].
+            // A whole number that overflows Int32 is clamped to MaxValue or MinValue according to
+            // its sign. Any other text throws, and an empty string throws on data[0].
             if (!Int32.TryParse(data, out result))
             {
                 bool positive = true;
                 if (data[0] == '-')
                     positive = false;
-                if (data.ToCharArray().Where(x => char.IsLetter(x)).ToList().Count > 0)
+                if (!data.Trim().TrimStart('-', '+').All(char.IsDigit))
                     throw new Exception("The input was not a number");
                 else
                     return positive ? System.Int32.MaxValue : System.Int32.MinValue;
@@ -441,7 +441,7 @@ public class Dependencies
         {    // make it work for negative numbers
             n = Math.Abs(n);
             // remove the integer part of the number
-            n -= (int)n;
+            n -= Math.Truncate(n);
             // store the decimal places in this variable
             Int32 decimalPlaces = 0;
             // This terminates because decimal is base 10 with at most 28 fractional digits, so

@@ -35,8 +35,8 @@ namespace CodeListConverter
             int cols = ws.Cells.MaxDataColumn;
             int rows = ws.Cells.MaxDataRow;
 
-            // res is computed and clamped to the range 300..1000, but the options below use a
-            // fixed 1000 DPI, so res does not affect the output.
+            // The resolution grows with the larger of the used columns and rows, clamped to the
+            // range 300..1000.
             int res = cols > rows ? Math.Abs(cols / 100) : Math.Abs(rows / 100);
 
             res *= 300;
@@ -47,8 +47,8 @@ namespace CodeListConverter
             {
                 OnePagePerSheet = true,
                 ImageType = Aspose.Cells.Drawing.ImageType.Bmp,
-                HorizontalResolution = 1000,
-                VerticalResolution = 1000
+                HorizontalResolution = res,
+                VerticalResolution = res
             };
 
             var sr = new SheetRender(ws, bmpOptions);
@@ -61,9 +61,11 @@ namespace CodeListConverter
             var y = 200;
             int width = bmp.Width - 10;
             int height = bmp.Height - 200;
-            bmp = bmp.Clone(new Rectangle(x, y, width, height), bmp.PixelFormat);
+            using (var page = bmp)
+                bmp = page.Clone(new Rectangle(x, y, width, height), page.PixelFormat);
 
-            bmp.Save(destination_file_path, ImageFormat.Jpeg);
+            using (bmp)
+                bmp.Save(destination_file_path, ImageFormat.Jpeg);
         }
     }
 }

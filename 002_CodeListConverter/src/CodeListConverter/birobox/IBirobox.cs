@@ -87,33 +87,41 @@ namespace CodeListConverter.birobox
 
         private string FetchString(string uri)
         {
-            var client = new HttpClient { BaseAddress = new Uri(baseAddress) };
-            var response = client.GetAsync(uri).GetAwaiter().GetResult();
-            string resultContent = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            using (var client = new HttpClient { BaseAddress = new Uri(baseAddress) })
+            using (var response = client.GetAsync(uri).GetAwaiter().GetResult())
+            {
+                string resultContent = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 
-            return resultContent;
+                return resultContent;
+            }
         }
 
         private bool Post(string uri, string content)
         {
-            var client = new HttpClient();
-            client.BaseAddress = new Uri(baseAddress);
-            var stringContent = new StringContent(content);
+            using (var client = new HttpClient())
+            {
+                client.BaseAddress = new Uri(baseAddress);
+                using (var stringContent = new StringContent(content))
+                using (var response = client.PostAsync(uri, stringContent).GetAwaiter().GetResult())
+                {
+                    var resultContent = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 
-            var response = client.PostAsync(uri, stringContent).GetAwaiter().GetResult();
-            var resultContent = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-
-            // Success means the response body is exactly the text "Success"; any other body,
-            // including an HTTP error page, yields false.
-            return resultContent == "Success";
+                    // Success means the response body is exactly the text "Success"; any other body,
+                    // including an HTTP error page, yields false.
+                    return resultContent == "Success";
+                }
+            }
         }
 
         /// <summary>
         /// Order matters here: backslashes become "/" first, so that both kinds of separator end up
-        /// as %2F. For example, "a\b c" becomes "a%2Fb%20c". Only these characters are escaped.
+        /// as %2F, and "%" goes before the others so that their escapes stay. For example, "a\b c"
+        /// becomes "a%2Fb%20c". Only these characters are escaped.
         /// </summary>
         private static string fixpath(string key)
         {
+            key = key.Replace("%", "%25");
+
             key = key.Replace("\\", "/");
 
             key = key.Replace("/", "%2F");
@@ -121,6 +129,10 @@ namespace CodeListConverter.birobox
             key = key.Replace(" ", "%20");
 
             key = key.Replace("+", "%2B");
+
+            key = key.Replace("&", "%26");
+
+            key = key.Replace("#", "%23");
 
             return key;
         }
