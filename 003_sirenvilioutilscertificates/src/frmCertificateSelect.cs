@@ -40,13 +40,9 @@ public class frmCertificateSelect : System.Windows.Forms.Form
         // listed.
         X509Store store = new X509Store( StoreLocation.CurrentUser);
         store.Open( OpenFlags.ReadOnly);
-        var _with1 = store.Certificates;
-        X509Certificate2 objCert;
         ListViewItem li;
-        var _with2 = _with1.GetEnumerator();
-        while (_with2.MoveNext())
+        foreach (X509Certificate2 objCert in store.Certificates)
         {
-            objCert = _with2.Current;
             // Serial number keys both the dictionary and each row's Tag; Add throws if two
             // certificates share a serial, stopping the load.
             dicCertificates.Add(objCert.SerialNumber, objCert);
@@ -56,8 +52,7 @@ public class frmCertificateSelect : System.Windows.Forms.Form
             // Subitems must follow column order: subject name, then issuer (true selects issuer),
             // then expiry.
             li.SubItems.Add(objCert.GetNameInfo(X509NameType.SimpleName, true));
-            var _with3 = li.SubItems;
-            _with3.Add(objCert.NotAfter.ToShortDateString());
+            li.SubItems.Add(objCert.NotAfter.ToShortDateString());
             lstViewCertificates.Items.Add(li);
         }
     }
