@@ -57,17 +57,17 @@ namespace si.renvilio.net.utils.bizbox {
 
 			BizBoxResponseStringModel response = new BizBoxResponseStringModel();
 
-			if ((object)userName == null || (object)password == null) {
+			if (userName == null || password == null) {
 				response.isInputValid = false;
 				response.success = false;
 
-				if ((object)userName == null) {
+				if (userName == null) {
 					// Messages accumulate, one line per missing field, so both can be reported at
 					// once.
 					response.errorMessage += "userName je zahtevan podatek" + System.Environment.NewLine;
 				}
 
-				if ((object)password == null) {
+				if (password == null) {
 					response.errorMessage += "password je zahtevan podatek" + System.Environment.NewLine;
 				}
 

@@ -72,19 +72,19 @@ namespace si.renvilio.net.utils.bizbox {
 
 			// A null body is not checked here and throws at GetBytes instead of being reported in
 			// errorMessage.
-			if ((object)this.bizboxGuid == null || (object)eAddress == null || (object)documentFormat == null) {
+			if (this.bizboxGuid == null || eAddress == null || documentFormat == null) {
 				response.isInputValid = false;
 				response.success = false;
 
-				if ((object)bizboxGuid == null) {
+				if (bizboxGuid == null) {
 					response.errorMessage += "userGuid je zahtevan podatek" + System.Environment.NewLine;
 				}
 
-				if ((object)eAddress == null) {
+				if (eAddress == null) {
 					response.errorMessage += "eAddress je zahtevan podatek" + System.Environment.NewLine;
 				}
 
-				if ((object)documentFormat == null) {
+				if (documentFormat == null) {
 					response.errorMessage += "Format je zahtevan podatek" + System.Environment.NewLine;
 				}
 				return response;
@@ -145,19 +145,19 @@ namespace si.renvilio.net.utils.bizbox {
 
 			BizBoxResponseStringModel response = new BizBoxResponseStringModel();
 
-			if ((object)this.bizboxGuid == null || (object)eAddress == null || (object)documentFormat == null) {
+			if (this.bizboxGuid == null || eAddress == null || documentFormat == null) {
 				response.isInputValid = false;
 				response.success = false;
 
-				if ((object)bizboxGuid == null) {
+				if (bizboxGuid == null) {
 					response.errorMessage += "userGuid je zahtevan podatek" + System.Environment.NewLine;
 				}
 
-				if ((object)eAddress == null) {
+				if (eAddress == null) {
 					response.errorMessage += "eAddress je zahtevan podatek" + System.Environment.NewLine;
 				}
 
-				if ((object)documentFormat == null) {
+				if (documentFormat == null) {
 					response.errorMessage += "Format je zahtevan podatek" + System.Environment.NewLine;
 				}
 				return response;
