@@ -27,7 +27,7 @@ namespace si.renvilio.net.utils.certificate
         /// </summary>
         public string[] LoadCertificateList()
         {
-            List<string> token = new List<string>();
+            List<string> thumbprints = new List<string>();
 
             // Clearing first keeps removed certificates out of the cache; without it, Add would
             // throw on a thumbprint already cached.
@@ -40,12 +40,12 @@ namespace si.renvilio.net.utils.certificate
             {
                 // Add throws if the store yields the same thumbprint twice.
                 _certificateDictionary.Add(cert.Thumbprint.ToUpper(), cert);
-                token.Add(cert.Thumbprint.ToUpper());
+                thumbprints.Add(cert.Thumbprint.ToUpper());
             }
 
             store.Close();
 
-            return token.ToArray();
+            return thumbprints.ToArray();
         }
 
         /// <summary>

@@ -70,8 +70,8 @@ namespace si.renvilio.net.utils.usb {
 		public bool UsbDiskRefresh() {
 			deviceInfosUsbDisk.Clear();
 			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'"))
-			using (var test = searcher.Get())
-			foreach (var item in test) {
+			using (var diskDrives = searcher.Get())
+			foreach (var item in diskDrives) {
 				using (item)
 				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'")) {
 					// Add throws if two drives report the same DeviceID, and ToString if a drive has
@@ -87,9 +87,7 @@ namespace si.renvilio.net.utils.usb {
 		/// has run.
 		/// </summary>
 		public string[] UsbDiskIdList() {
-			List<String> devIds = new List<string>();
-			devIds = deviceInfosUsbDisk.Keys.ToList();
-			return devIds.ToArray();
+			return deviceInfosUsbDisk.Keys.ToArray();
 		}
 
 		public UsbDiskInfoModel UsbDiskInfoById(string deviceId) {
@@ -105,8 +103,8 @@ namespace si.renvilio.net.utils.usb {
 		public bool UsbDeviceRefresh() {
 			deviceInfos.Clear();
 			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType='USB'"))
-			using (var test = searcher.Get())
-			foreach (var item in test) {
+			using (var diskDrives = searcher.Get())
+			foreach (var item in diskDrives) {
 				using (item)
 				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'"))
 					deviceInfos.Add(item["DeviceID"].ToString(), new UsbDeviceInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"]?.ToString()));
@@ -115,9 +113,7 @@ namespace si.renvilio.net.utils.usb {
 		}
 
 		public string[] UsbDeviceIdList() {
-			List<String> devIds = new List<string>();
-			devIds = deviceInfos.Keys.ToList();
-			return devIds.ToArray();
+			return deviceInfos.Keys.ToArray();
 		}
 
 		public UsbDeviceInfoModel UsbDeviceInfoById(string deviceId) {
