@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net.Mail;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
@@ -168,9 +170,9 @@ namespace si.renvilio.net.utils.email {
         /// </summary>
         private string pickupDirectoryFile( string path ) {
             string pickupFilePath = string.Empty;
-            System.Collections.Generic.IEnumerable<string> pickupFileList = DiskUtils.FileList( path );
-            if( System.Linq.Enumerable.Count( pickupFileList ) > 0 )
-                pickupFilePath = System.Linq.Enumerable.First( pickupFileList );
+            IEnumerable<string> pickupFileList = DiskUtils.FileList( path );
+            if( pickupFileList.Count() > 0 )
+                pickupFilePath = pickupFileList.First();
             return( pickupFilePath );
         }
         #endregion

@@ -37,7 +37,7 @@ namespace si.renvilio.net.utils.email {
             foreach( _EmailParameterModel parameter in parameters ) {
                 // CRLF is handled before a lone LF. Reversing the order would leave a stray CR in
                 // front of each break. Example: "a\r\nb" becomes "a</br>b".
-                string content = parameter.value.Replace( '\r'.ToString() +'\n'.ToString(), "</br>" );
+                string content = parameter.value.Replace( "\r\n", "</br>" );
                 content = content.Replace( "\n", "</br>" );
                 content = content.Replace( Environment.NewLine, "</br>" );
                 // The value is inserted as raw HTML, so markup in parameter values reaches the

@@ -257,7 +257,7 @@ namespace si.renvilio.net.utils.compression.zip {
             // The normalized root, with a trailing separator, is the boundary every extracted path
             // must stay under. No root means the current directory.
             if( string.IsNullOrEmpty( rootPath ) ) rootPath = ".";
-            string baseFullPath = Path.GetFullPath( string.IsNullOrEmpty( rootPath ) ? "." : rootPath.Replace( "/", "\\" ) );
+            string baseFullPath = Path.GetFullPath( rootPath.Replace( "/", "\\" ) );
             if( !baseFullPath.EndsWith( Path.DirectorySeparatorChar.ToString() ) ) baseFullPath += Path.DirectorySeparatorChar;
 
             string fileRelativePath = entry.Name;
