@@ -59,8 +59,8 @@ namespace CodeListConverter
             // an invalid rectangle and Clone throws.
             var x = 10;
             var y = 200;
-            int width = bmp.Width - 10;
-            int height = bmp.Height - 200;
+            int width = bmp.Width - x;
+            int height = bmp.Height - y;
             using (var page = bmp)
                 bmp = page.Clone(new Rectangle(x, y, width, height), page.PixelFormat);
 
