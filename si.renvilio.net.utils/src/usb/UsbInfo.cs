@@ -73,10 +73,10 @@ namespace si.renvilio.net.utils.usb {
 			using (var diskDrives = searcher.Get())
 			foreach (var item in diskDrives) {
 				using (item)
-				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'")) {
+				using (ManagementObject media = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'")) {
 					// Add throws if two drives report the same DeviceID, and ToString if a drive has
 					// no DeviceID. Media that reports no SerialNumber gives a null serial.
-					deviceInfosUsbDisk.Add(item["DeviceID"].ToString(), new UsbDiskInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"]?.ToString()));
+					deviceInfosUsbDisk.Add(item["DeviceID"].ToString(), new UsbDiskInfoModel(item["DeviceID"].ToString(), media["SerialNumber"]?.ToString()));
 				}
 			}
 			return true;
@@ -106,8 +106,8 @@ namespace si.renvilio.net.utils.usb {
 			using (var diskDrives = searcher.Get())
 			foreach (var item in diskDrives) {
 				using (item)
-				using (ManagementObject drive = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'"))
-					deviceInfos.Add(item["DeviceID"].ToString(), new UsbDeviceInfoModel(item["DeviceID"].ToString(), drive["SerialNumber"]?.ToString()));
+				using (ManagementObject media = new ManagementObject("Win32_PhysicalMedia.Tag='" + item["DeviceID"]?.ToString() + "'"))
+					deviceInfos.Add(item["DeviceID"].ToString(), new UsbDeviceInfoModel(item["DeviceID"].ToString(), media["SerialNumber"]?.ToString()));
 			}
 			return true;
 		}
