@@ -64,31 +64,32 @@ namespace si.renvilio.net.utils.zavezanci {
 			}
 
 			// Write to the the sql database
-			var sqlConnection = new System.Data.SqlClient.SqlConnection(this.sqlConnectionString);
-			sqlConnection.Open();
+			using (var sqlConnection = new System.Data.SqlClient.SqlConnection(this.sqlConnectionString)) {
+				sqlConnection.Open();
 
-			// Drops the table if it exists, so the create below cannot fail on a leftover table
-			// from an earlier run.
-			var sqlCommandCheckTable = new System.Data.SqlClient.SqlCommand(this.sqlCheckTempZavezanci(), sqlConnection);
-			sqlCommandCheckTable.ExecuteNonQuery();
+				// Drops the table if it exists, so the create below cannot fail on a leftover table
+				// from an earlier run.
+				using (var sqlCommandCheckTable = new System.Data.SqlClient.SqlCommand(this.sqlCheckTempZavezanci(), sqlConnection)) {
+					sqlCommandCheckTable.ExecuteNonQuery();
+				}
 
-			var sqlCommandCreateTable = new System.Data.SqlClient.SqlCommand(this.sqlCreateTempZavezanci(), sqlConnection);
-			sqlCommandCreateTable.ExecuteNonQuery();
+				using (var sqlCommandCreateTable = new System.Data.SqlClient.SqlCommand(this.sqlCreateTempZavezanci(), sqlConnection)) {
+					sqlCommandCreateTable.ExecuteNonQuery();
+				}
 
-			// SqlBulkCopy opens its own connection from the connection string. The shared
-			// connection above is only used for the drop and create statements. Columns are mapped
-			// by position, so zall's column order must match the table layout.
-			using (System.Data.SqlClient.SqlBulkCopy bulkCopy = new System.Data.SqlClient.SqlBulkCopy(this.sqlConnectionString, System.Data.SqlClient.SqlBulkCopyOptions.TableLock)) {
-				bulkCopy.DestinationTableName = "tempZavezanci";
-				bulkCopy.WriteToServer(dt);
+				// SqlBulkCopy opens its own connection from the connection string. The shared
+				// connection above is only used for the drop and create statements. Columns are mapped
+				// by position, so zall's column order must match the table layout.
+				using (System.Data.SqlClient.SqlBulkCopy bulkCopy = new System.Data.SqlClient.SqlBulkCopy(this.sqlConnectionString, System.Data.SqlClient.SqlBulkCopyOptions.TableLock)) {
+					bulkCopy.DestinationTableName = "tempZavezanci";
+					bulkCopy.WriteToServer(dt);
+				}
+
+				// Cleanup
+				dt.Dispose();
+
+				sqlConnection.Close();
 			}
-
-			// Cleanup
-			dt.Dispose();
-
-			sqlConnection.Close();
-			sqlConnection.Dispose();
-			sqlConnection = null;
 
 			GC.Collect();
 		}
