@@ -52,7 +52,7 @@ namespace CodeListConverter
                     // read and then discarded, and the status code is not checked.
                     using (var httpResponseMessage = httpClient.PostAsync("renviliopushmessage", content).GetAwaiter().GetResult())
                     {
-                        var responseString = httpResponseMessage.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                        httpResponseMessage.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     }
                 }
             }

@@ -55,10 +55,8 @@ namespace CodeListConverter.birobox
         public string Read(string path)
         {
             string uri = "api/data/get?key=" + apiKey + "/" + fixpath(path);
-            string p = FetchString(uri);
-            byte[] content_bytes = Convert.FromBase64String(p);
-            string content = GetString(content_bytes);
-            return content;
+            byte[] content_bytes = Convert.FromBase64String(FetchString(uri));
+            return GetString(content_bytes);
         }
 
         public bool Write(string path, string content)
@@ -90,9 +88,7 @@ namespace CodeListConverter.birobox
             using (var client = new HttpClient { BaseAddress = new Uri(baseAddress) })
             using (var response = client.GetAsync(uri).GetAwaiter().GetResult())
             {
-                string resultContent = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-
-                return resultContent;
+                return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             }
         }
 
