@@ -215,7 +215,7 @@ public class Dependencies
             // "#$#$#$1500;750;" gives "1500;750" and then widths 150 and 75, since 1500 twips
             // become 100 px, times 1.5.
             var widths =
-                rawColumnWidths.Substring(6, rawColumnWidths.Length - 7)
+                rawColumnWidths.Substring(COLUMN_WIDTHS_INDICATOR.Length, rawColumnWidths.Length - COLUMN_WIDTHS_INDICATOR.Length - 1)
                     .Split(';');
 
             return widths
