@@ -34,9 +34,8 @@ namespace si.renvilio.net.utils.certificate
             _certificateDictionary.Clear();
             X509Store store = new X509Store(StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
-            X509Certificate2Collection certCollection = store.Certificates;
 
-            foreach(X509Certificate2 cert in certCollection)
+            foreach(X509Certificate2 cert in store.Certificates)
             {
                 // Add throws if the store yields the same thumbprint twice.
                 _certificateDictionary.Add(cert.Thumbprint.ToUpper(), cert);
@@ -220,9 +219,7 @@ namespace si.renvilio.net.utils.certificate
 
             if (_certificateDictionary.ContainsKey(thumbprint))
             {
-                X509Certificate2 cert = _certificateDictionary[thumbprint];                
-
-                return cert;
+                return _certificateDictionary[thumbprint];
             }
 
             return null;
@@ -234,9 +231,7 @@ namespace si.renvilio.net.utils.certificate
         /// </summary>
         public X509Certificate2 LoadCertificateX509FromFile(string path, string file, string pass)
         {
-            X509Certificate2 cert = new X509Certificate2(System.IO.Path.Combine(path,file), pass);
-
-            return cert;
+            return new X509Certificate2(System.IO.Path.Combine(path,file), pass);
         }
 
     }
