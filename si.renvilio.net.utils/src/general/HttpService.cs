@@ -106,47 +106,39 @@ namespace si.renvilio.net.utils.general {
 
 		private async System.Threading.Tasks.Task<HttpResponseModel> executeDelete(HttpRequestModel request) {
 			HttpResponseMessage httpResponse = await client.DeleteAsync(request.url);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executeGet(HttpRequestModel request) {
 			HttpResponseMessage httpResponse = await client.GetAsync(request.url);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePostText(HttpRequestModel request) {
 			HttpContent content = new StringContent(request.bodyString, Encoding.UTF8, "text/plain");
 			HttpResponseMessage httpResponse = await client.PostAsync(request.url, content);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePostJson(HttpRequestModel request) {
 			HttpContent content = new StringContent(request.bodyString, Encoding.UTF8, "application/json");
 			HttpResponseMessage httpResponse = await client.PostAsync(request.url, content);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePostMultipart(HttpRequestModel request) {
 			HttpResponseMessage httpResponse = await client.PostAsync(request.url, request.bodyMultipart);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePutText(HttpRequestModel request) {
 			HttpContent content = new StringContent(request.bodyString, Encoding.UTF8, "text/plain");
 			HttpResponseMessage httpResponse = await client.PutAsync(request.url, content);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePutJson(HttpRequestModel request) {
 			HttpContent content = new StringContent(request.bodyString, Encoding.UTF8, "application/json");
 			HttpResponseMessage httpResponse = await client.PutAsync(request.url, content);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 		private async System.Threading.Tasks.Task<HttpResponseModel> executePutMultipart(HttpRequestModel request) {
 			HttpResponseMessage httpResponse = await client.PutAsync(request.url, request.bodyMultipart);
-			HttpResponseModel response = await httpBuildResponseAsync(request, httpResponse);
-			return response;
+			return await httpBuildResponseAsync(request, httpResponse);
 		}
 
 		/// <summary>
