@@ -56,8 +56,8 @@ namespace si.renvilio.net.utils.email {
             return( true );
         }
 
-        public bool messageAttachementAdd( _EmailAttachementModel parameter ) {
-            emailModel.attachements.Add( parameter );
+        public bool messageAttachementAdd( _EmailAttachementModel attachement ) {
+            emailModel.attachements.Add( attachement );
             return( true );
         }
 
