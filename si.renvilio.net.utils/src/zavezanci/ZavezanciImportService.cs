@@ -63,7 +63,7 @@ namespace si.renvilio.net.utils.zavezanci {
 				odbcConnection.Close();
 			}
 
-			// Write to the the sql database
+			// Write to the sql database
 			using (var sqlConnection = new System.Data.SqlClient.SqlConnection(this.sqlConnectionString)) {
 				sqlConnection.Open();
 
